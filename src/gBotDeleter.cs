@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; attaching it has no effect.
+/// </summary>
+public class gBotDeleter : MonoBehaviour {
+}
