@@ -59,8 +59,8 @@ public class gGame : MonoBehaviour {
 			int carZ = (int)player.transform.position.z;
 			gGameManager.Instance.AddScore(carZ);
 			
-			// Awards 0 to 2 stars at random; 0 fills no star images.
-			gGameManager.Instance.SetWin(Random.Range(0,3));
+			// Awards 0 to 3 stars at random; 0 fills no star images.
+			gGameManager.Instance.SetWin(Random.Range(0,4));
 		}
 	}
 	

@@ -116,8 +116,9 @@ public class gGameManager : MonoBehaviour {
 			PlayerPrefs.SetInt("lvl"+playerInfo.currentLevel, stars);
 			Debug.LogError("save more stars");
 		}
-		// Unlocks the next level with 0 stars; this also overwrites stars already earned there.
-		PlayerPrefs.SetInt("lvl"+(playerInfo.currentLevel+1), 0);
+		// Unlocks the next level with 0 stars while it is still locked.
+		if(PlayerPrefs.GetInt("lvl"+(playerInfo.currentLevel+1), -1) == -1)
+			PlayerPrefs.SetInt("lvl"+(playerInfo.currentLevel+1), 0);
 		
 		SetGameState(GameState.Win);
 	}

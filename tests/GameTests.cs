@@ -249,4 +249,11 @@ public class GameTests {
 		Run("gGameManager.SetRestart", "gGameManager.SetWin 3");
 		Assert.Equal(3, PlayerPrefs.GetInt("lvl1"));
 	}
+	
+	[Fact]
+	public void WinningALevelAgainKeepsTheNextLevelsStars() {
+		PlayerPrefs.SetInt("lvl2", 3);
+		Run("gMenuManager.LoadLevel 1", "gGameManager.SetWin 1");
+		Assert.Equal(3, PlayerPrefs.GetInt("lvl2"));
+	}
 }
