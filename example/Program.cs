@@ -49,7 +49,7 @@ public static class Program {
 	}
 	
 	// The plain stand-in for the renderer.
-	public static string Screen() {
+	static string Screen() {
 		StringBuilder screen = new StringBuilder();
 		string z = "";
 		foreach (GameObject g in PlayerLoop.objects.Where(g => g.activeInHierarchy)) {
