@@ -71,8 +71,8 @@ public class TorroRenADS : MonoBehaviour
 			showoptions.resultCallback = AdCallbackhanler;
 			// Nothing is shown and no reward is given when the ad is not ready, so callers get no
 			// callback in that case.
-			if(Advertisement.isReady("rewardedVideoZone")){
-				Advertisement.Show("rewardedVideoZone", showoptions);
+			if(Advertisement.isReady(zone)){
+				Advertisement.Show(zone, showoptions);
 			}
 		}
 		

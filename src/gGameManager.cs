@@ -124,6 +124,7 @@ public class gGameManager : MonoBehaviour {
 	}
 	
 	public void SetLose() {
+		if(gameState == GameState.Lose) return;
 		// Distance along z becomes score, divided by 10 in AddScore, so reaching z = 850 adds 85.
 		Instance.AddScore((int)GameObject.Find("car").transform.position.z);
 		GameObject.Find("music").GetComponent<AudioSource>().Stop();
@@ -141,6 +142,7 @@ public class gGameManager : MonoBehaviour {
 	}
 	
 	public void SetGameState(GameState newGameState) {
+		gameState = newGameState;
 		
 		switch (newGameState) {
 			case GameState.Play:
