@@ -66,11 +66,11 @@ public class gShopController : MonoBehaviour {
 	{
 		int carN = PlayerPrefs.GetInt("car", 0);
 		
-		int lock1 = PlayerPrefs.GetInt("car1", 0);
-		int lock2 = PlayerPrefs.GetInt("car2", 0);
+		int car1 = PlayerPrefs.GetInt("car1", 0);
+		int car2 = PlayerPrefs.GetInt("car2", 0);
 		Debug.LogError(carN);
-		Debug.LogError(lock1);
-		Debug.LogError(lock2);
+		Debug.LogError(car1);
+		Debug.LogError(car2);
 		
 		
 		
@@ -80,7 +80,7 @@ public class gShopController : MonoBehaviour {
 		}
 		
 		if(carN==1) {
-			if(lock1 > 0) {
+			if(car1 > 0) {
 				Application.LoadLevel(level);
 			} else {
 				PlayerPrefs.SetInt("car", 0);
@@ -88,11 +88,11 @@ public class gShopController : MonoBehaviour {
 			}
 		}
 		else if(carN==2) {
-			if(lock2 > 0) {
+			if(car2 > 0) {
 				Debug.LogError("---1");
 				Application.LoadLevel(level);
 			}
-			else if(lock1 > 0) {
+			else if(car1 > 0) {
 				Debug.LogError("---2");
 				PlayerPrefs.SetInt("car", 1);
 				Application.LoadLevel(level);
