@@ -41,11 +41,11 @@ public class gMenuManager : MonoBehaviour {
 		playerStars = 0;
 		for (int i = 0; i < lvlButtons.Length; i++) {
 			
-			int isActive = GetLevelStars(i+1);
+			int levelStars = GetLevelStars(i+1);
 			
 			// Level i+1 is open only if a star value is stored for it and it does not exceed
 			// maxLevel.
-			if(isActive==-1 || i+1>maxLevel) {
+			if(levelStars==-1 || i+1>maxLevel) {
 				lvlButtons[i].GetComponent<Image>().sprite = lvlBlock;
 				lvlButtons[i].transform.FindChild("stars").gameObject.SetActive(false);
 				lvlButtons[i].transform.FindChild("label").gameObject.SetActive(false);
@@ -53,9 +53,9 @@ public class gMenuManager : MonoBehaviour {
 			} else {
 				lvlButtons[i].GetComponent<Image>().sprite = lvlOpen;
 				// starsImg is indexed by the star count 0 to 3, so it needs four entries.
-				lvlButtons[i].transform.FindChild("stars").GetComponent<Image>().sprite =  starsImg[isActive];
+				lvlButtons[i].transform.FindChild("stars").GetComponent<Image>().sprite =  starsImg[levelStars];
 				levelsOpen[i] = true;
-				playerStars += isActive;
+				playerStars += levelStars;
 			}
 		}
 		// Total possible is three stars per level, e.g. maxLevel 10 shows "x/30".
