@@ -105,8 +105,7 @@ public class gGameManager : MonoBehaviour {
 			starsImg[2].sprite = starsSprite[2];
 		}
 		
-		string txt = playerInfo.score.ToString();
-		screenWin.transform.FindChild("scoreText").GetComponent<Text>().text = txt;
+		screenWin.transform.FindChild("scoreText").GetComponent<Text>().text = playerInfo.score.ToString();
 		
 		Debug.Log(stars);
 		// -1 marks a locked level, so any result, even 0 stars, is stored for a level played the
